@@ -53,9 +53,10 @@ namespace KBiProexBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replacing com drops the reference to any previous channel without closing or
-            // aborting it.
+            // The previous channel, often faulted, is aborted once the new one is built.
             ServiceWrapper<ServiceReference.IKBiProexWCF> service = new ServiceWrapper<ServiceReference.IKBiProexWCF>(valueA, valueB);
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = service.Channel;
         }
 
@@ -330,17 +331,17 @@ namespace KBiProexBD
             }
             catch (System.ServiceModel.CommunicationException ce)
             {
-                // Connection failures and timeouts here return 0 with the error text, without
-                // throwing; p_data_out becomes the boxed integer 0, not an array.
+                // Connection failures and timeouts here return 1, a failed login, with the error
+                // text, without throwing; p_data_out becomes the boxed integer 0, not an array.
                 p_data_out = 0;
                 p_txtError = ce.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException te)
             {
                 p_data_out = 0;
                 p_txtError = te.Message;
-                return 0;
+                return 1;
             }
             catch (System.Exception e)
             {

@@ -69,6 +69,9 @@ namespace KBiProexBD.Tests
             string error;
             Assert.Equal(1, proex.ProgramLogin(new object[] { "", "clave" }, out datos, out error));
             Assert.Equal("Falta el usuario", error);
+            Reinicia();
+            Assert.Equal(1, proex.ProgramLogin(new object[] { "ana", "clave" }, out datos, out error));
+            Assert.NotEqual("", error);
         }
 
         [Fact]
