@@ -85,7 +85,7 @@ namespace KBiProexBD
             {
                 throw new System.Runtime.InteropServices.COMException(fe.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // The retry runs inside the catch block, so an exception from the reconnect or the
                 // second call leaves this method as a plain managed exception rather than a
@@ -97,7 +97,7 @@ namespace KBiProexBD
                 else
                     return result;
             }
-            catch (System.TimeoutException te)
+            catch (System.TimeoutException)
             {
                 InicializaServer();
                 result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -153,14 +153,14 @@ namespace KBiProexBD
             {
                 throw new System.Runtime.InteropServices.COMException(fe.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
                 Params = "";
                 return result;
             }
-            catch (System.TimeoutException te)
+            catch (System.TimeoutException)
             {
                 InicializaServer();
                 object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref param, ref OwnerData);
@@ -194,7 +194,7 @@ namespace KBiProexBD
             {
                 throw new System.Runtime.InteropServices.COMException(fe.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, param);
@@ -220,7 +220,7 @@ namespace KBiProexBD
             {
                 throw new System.Runtime.InteropServices.COMException(fe.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetProviderNames();
@@ -244,7 +244,7 @@ namespace KBiProexBD
             {
                 throw new System.Runtime.InteropServices.COMException(fe.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
@@ -268,7 +268,7 @@ namespace KBiProexBD
             {
                 throw new System.Runtime.InteropServices.COMException(fe.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
@@ -527,7 +527,7 @@ namespace KBiProexBD
             {
                 throw new System.Runtime.InteropServices.COMException(fe.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // The retry reads pDataIN again, so a second cast failure or service error inside
                 // this block escapes as a managed exception.
@@ -540,7 +540,7 @@ namespace KBiProexBD
                 pDataOUT = y;
                 return i;
             }
-            catch (System.TimeoutException te)
+            catch (System.TimeoutException)
             {
                 InicializaServer();
                 object[] x = (object[])pDataIN;
