@@ -319,9 +319,8 @@ namespace KBiProexBD
                 g_data_in = p_data_in;
                 // A caller value that is not an object[] throws InvalidCastException, which the
                 // last catch reports as a COMException with the message only.
-                object[] x = (object[])p_data_in;
                 object[] y;
-                int i = com.ProgramLogin(x, out y, out  p_txtError);
+                int i = com.ProgramLogin((object[])p_data_in, out y, out p_txtError);
                 p_data_out = y;
                 return i;
             }
@@ -439,10 +438,9 @@ namespace KBiProexBD
         {
             try
             {
-                object[] x = (object[])pArrPrograma;
                 object[] y;
 
-                com.BuscarPathProgramaArreglo(x, pStParams, pStTipUsua, pStCodUsua, out y);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out y);
                 pDataOUT = y;
             }
             catch (System.ServiceModel.FaultException fe)
@@ -466,10 +464,7 @@ namespace KBiProexBD
         {
             try
             {
-                object[] x = (object[])pDataIN;
-
-                int i = com.GenerarRMT(x);
-                return i;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException fe)
             {
@@ -492,8 +487,7 @@ namespace KBiProexBD
         {
             try
             {
-                object[] x = (object[])pDataIN;
-                com.AsignaEmpresa(x);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException fe)
             {
@@ -516,10 +510,9 @@ namespace KBiProexBD
         {
             try
             {
-                object[] x = (object[])pDataIN;
                 object[] y;
 
-                int i = com.EjecutarSQL(x, out y, out pStError);
+                int i = com.EjecutarSQL((object[])pDataIN, out y, out pStError);
                 pDataOUT = y;
                 return i;
             }
@@ -533,20 +526,18 @@ namespace KBiProexBD
                 // this block escapes as a managed exception.
                 InicializaServer();
 
-                object[] x = (object[])pDataIN;
                 object[] y;
 
-                int i =com.EjecutarSQL(x, out y, out pStError);
+                int i = com.EjecutarSQL((object[])pDataIN, out y, out pStError);
                 pDataOUT = y;
                 return i;
             }
             catch (System.TimeoutException)
             {
                 InicializaServer();
-                object[] x = (object[])pDataIN;
                 object[] y;
 
-                int i = com.EjecutarSQL(x, out y, out pStError);
+                int i = com.EjecutarSQL((object[])pDataIN, out y, out pStError);
                 pDataOUT = y;
                 return i;
             }
