@@ -24,8 +24,8 @@ namespace KBiProexBD
         /// <summary>
         /// Endpoint values from the last Set_Appserver call, reused when the channel is rebuilt.
         /// </summary>
-        private string g_valueA = null;
-        private string g_valueB = null;
+        private string g_server = null;
+        private string g_service = null;
 
         public KBiProex()
         {
@@ -37,7 +37,7 @@ namespace KBiProexBD
         {
             // Rebuilds the channel from the last endpoint values stored by Set_Appserver, so
             // Set_Appserver must have run at least once before any retry path can succeed.
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_server, g_service);
 
             // Replays the login with the last input kept by ProgramLogin; the contract is
             // session-required, so a new channel carries no login state until this runs. A return
@@ -51,8 +51,8 @@ namespace KBiProexBD
 
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = valueA;
+            g_service = valueB;
             // The previous channel, often faulted, is aborted once the new one is built.
             ServiceWrapper<ServiceReference.IKBiProexWCF> service = new ServiceWrapper<ServiceReference.IKBiProexWCF>(valueA, valueB);
             if (com != null)
